@@ -64,17 +64,28 @@ public static class Example
         var animator = player.GetComponent<Animator>();
         var health = GameObject.Find("HealthBar").GetComponent<Slider>();
         var xp = GameObject.Find("XpBar").GetComponent<Slider>();
-        var damage = Host.All<TextMesh>().GroupBy(t => $"{t.text} {(t.color == Color.red ? "red" : "white")}").Select(g => g.Count() > 1 ? $"{g.Key} x{g.Count()}" : g.Key);
+        var camera = GameObject.Find("Camera").transform.position;
+        var ennemies = GameObject.FindGameObjectsWithTag("ennemy");
+        var blocked = GameObject.FindGameObjectsWithTag("DisableSpawnPoint");
         line += $" | timer {GameObject.Find("SpawnEnnemyManager").GetComponent<SpawnEnnemyManager>().textTime.text}"
             + $" | player {player.transform.position} facing {(player.transform.localScale.x > 0 ? "right" : "left")}"
             + $" running {animator.GetFloat("Running")} jump {animator.GetFloat("Jump")} grounded {animator.GetBool("Grounded")}"
+            + $" attack {stat.animatorBasicAttack.GetBool("BasicAttack")} | camera ({camera.x:0.##}, {camera.y:0.##}, {camera.z})"
             + $" | health {health.value:0.#}/{health.maxValue} | xp {xp.value}/{xp.maxValue} level {stat.level}"
-            + $" | enemies {GameObject.FindGameObjectsWithTag("ennemy").Length} | damage [{string.Join(", ", damage)}]";
+            + $" | loot range {GameObject.Find("LootRange").transform.localScale.x} | atkSpell {stat.atkSpell}"
+            + $" | enemies {ennemies.Length} {List(ennemies.Select(e => $"type{e.name[6]} at x {e.transform.position.x}"))}"
+            + $" | spawn points disabled {List(blocked.Select(p => $"at x {p.transform.position.x}"))}"
+            + $" | bullets {Host.All<BulletShooted>().Count}"
+            + $" | damage {List(Host.All<TextMesh>().Select(t => $"{t.text} {(t.color == Color.red ? "red" : "white")}"))}";
         if (GameObject.Find("PauseMenu") != null) line += " | pause menu";
         var orbital = GameObject.Find("Orbital");
-        if (orbital != null) line += $" | orbital {orbital.transform.position}";
+        if (orbital != null) line += $" | orbital {orbital.transform.position} scale {orbital.transform.localScale.x}";
         return line;
     }
+
+    // What stands on screen, "item xN" where several are alike.
+    static string List(IEnumerable<string> items) =>
+        "[" + string.Join(", ", items.GroupBy(i => i).Select(g => g.Count() > 1 ? $"{g.Key} x{g.Count()}" : g.Key)) + "]";
 
     static void Menu()
     {

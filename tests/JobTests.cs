@@ -52,7 +52,6 @@ public class JobTests
     public void MistakesAreAnswered()
     {
         Assert.StartsWith("unknown command", Do("fly"));
-        Do("click Play");
         Assert.StartsWith("no button", Do("click Resume"));
     }
 

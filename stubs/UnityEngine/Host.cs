@@ -76,8 +76,10 @@ namespace Unity
 
         static void Invoke(MonoBehaviour b, string method, params object[] args)
         {
-            if (b.started && b.gameObject.Active)
-                b.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.Invoke(b, args);
+            if (!b.started || !b.gameObject.Active) return;
+            // As in Unity, an exception in a script is logged and the loop goes on.
+            try { b.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.Invoke(b, args); }
+            catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); }
         }
 
         // Enter on the step a pair starts to overlap, Stay on each later step, Exit on the step it stops.
