@@ -29,7 +29,7 @@ public static class Example
 
     public static string Command(string line)
     {
-        var words = line.Trim().Split(' ', 2);
+        var words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries).Append("").ToArray();
         int frames = 1;
         var scene = Host.scene;
         switch (words[0])
@@ -40,9 +40,9 @@ public static class Example
             case "jump": Input.down.Add("Jump"); break;
             case "release": Input.up.Add("Jump"); break;
             case "esc": Input.down.Add("Escape"); break;
-            case "click" when words.Length > 1 && Shown(words[1]): buttons[words[1]].press(); break;
-            case "wait" when words.Length > 1 && float.TryParse(words[1], out var seconds): frames = (int)Math.Round(seconds * 50); break;
-            case "click": return $"no button '{line.Substring(5).Trim()}' in {Host.scene}";
+            case "click" when Shown(words[1]): buttons[words[1]].press(); break;
+            case "wait" when float.TryParse(words[1], out var seconds): frames = (int)Math.Round(seconds * 50); break;
+            case "click": return $"no button '{words[1]}' in {Host.scene}";
             default: return $"unknown command '{line}': left, right, stop, jump, release, esc, click NAME, wait SECONDS";
         }
         for (int i = 0; i < frames && !Host.quit; i++) Host.Step();
