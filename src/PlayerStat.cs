@@ -19,7 +19,7 @@ public class PlayerStat : MonoBehaviour
 
     public GameObject sword;
     public Animator animatorBasicAttack;
-    float count2;
+    float attackTimer;
     GameObject newDamageText;
     public GameObject damageText;
 
@@ -55,15 +55,15 @@ public class PlayerStat : MonoBehaviour
     {
         // The attack flag is true for a single frame each time atkSpeed seconds have built up, so
         // the animator must catch a one-frame pulse.
-        if (count2 >= atkSpeed){
+        if (attackTimer >= atkSpeed){
             animatorBasicAttack.SetBool("BasicAttack", true);
-            count2 = 0;
+            attackTimer = 0;
         }
         else
         {
           animatorBasicAttack.SetBool("BasicAttack", false);  
         }
-        count2 += Time.deltaTime;
+        attackTimer += Time.deltaTime;
 
     }
 
