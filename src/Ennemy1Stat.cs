@@ -50,9 +50,9 @@ public class Ennemy1Stat : MonoBehaviour
         
     }
 
-    public void OnTriggerEnter2D(Collider2D name)
+    public void OnTriggerEnter2D(Collider2D collision)
     {
-        if (name.tag == "BasicAttack")
+        if (collision.tag == "BasicAttack")
         {
         playerStat = GameObject.Find("Player").GetComponent<PlayerStat>();    
         life -= playerStat.atkPlayer * playerStat.atkSpell;
@@ -60,9 +60,9 @@ public class Ennemy1Stat : MonoBehaviour
         }
     }
     
-    public void OnTriggerStay2D(Collider2D name)
+    public void OnTriggerStay2D(Collider2D collision)
     {
-        if (name.tag == "HitBoxPlayer")
+        if (collision.tag == "HitBoxPlayer")
         {
         playerStat = GameObject.Find("Player").GetComponent<PlayerStat>();    
         // Runs on every physics step while overlapping, so contact damage scales with time spent
