@@ -75,11 +75,10 @@ public class Ennemy1Stat : MonoBehaviour
     public void ShowDamage(float damage)
     {
         // Damage text floats up at one unit per second and is removed after 1.5 seconds.
-        double spawnTime = 1.5;
         newDamageText = Instantiate(damageText, transform.position, Quaternion.identity);
         newDamageText.GetComponent<TextMesh>().text = "-" + damage.ToString();
         newDamageText.GetComponent<Rigidbody2D>().velocity = Vector3.up;
         newDamageText.GetComponent<TextMesh>().color = Color.white;
-        Destroy(newDamageText, (float) spawnTime);
+        Destroy(newDamageText, 1.5f);
     }
 }

@@ -69,12 +69,11 @@ public class PlayerStat : MonoBehaviour
 
      public void ShowDamage(float damage)
     {
-        double spawnTime = 1.5;
         newDamageText = Instantiate(damageText, transform.position, Quaternion.identity);
         newDamageText.GetComponent<TextMesh>().text = "-" + damage.ToString();
         newDamageText.GetComponent<Rigidbody2D>().velocity = Vector3.up;
         newDamageText.GetComponent<TextMesh>().color = Color.red;
-        Destroy(newDamageText, (float) spawnTime);
+        Destroy(newDamageText, 1.5f);
     }
 
 }
